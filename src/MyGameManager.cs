@@ -50,7 +50,7 @@ public class MyGameManager : Singleton<MyGameManager> {
 		UpdateState(dt);
 	}
 
-	public void EnterState(GameState newState, IslandGoal goal, bool won){
+	public void EnterState(GameState newState, IslandGoal goal, bool won = false){
 		// Same state is ignored, so enter actions never repeat.
 		if (newState == currState) {
 			return;
@@ -118,7 +118,7 @@ public class MyGameManager : Singleton<MyGameManager> {
 		//debo de rotar rapidamente mi padre, luego desactivarme
 		//entonces hago esto para asegurarme de que siempre pasara a este estado (de hundido)
 
-		if(thePlayer.CurrState == Player.PlayerState.DrivingBoat){
+		if(thePlayer.CurrState == Player.PlayerState.Driving){
 			// Only a driving boat needs slowing before it sinks.
 			thePlayer.ForceDecelerating(true);
 		}
