@@ -65,6 +65,9 @@ public class IslandGoal : MonoBehaviour {
 			return;
 		}
 
+		// Set before the enter action, so EnterSunken's AllIslandsSunken sees this island as sunken.
+		currState = newState;
+
 		switch(newState){
 		case IslandState.PreparedToDig:
 			EnterPrepareToDig();
@@ -79,9 +82,6 @@ public class IslandGoal : MonoBehaviour {
 			Debug.Log("No such state " + newState);
 			break;
 		}
-
-		// Set after the enter action, so the enter code still sees the old state.
-		currState = newState;
 	}
 
 	void EnterPrepareToDig(){

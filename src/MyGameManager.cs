@@ -204,7 +204,11 @@ public class MyGameManager : Singleton<MyGameManager> {
 	}
 
 	void UpdateGameOver(){
-		
+		// Once the boat has sunk, the outcome picks the end canvas.
+		if(thePlayer.FinishedSinking){
+			victoryCanvas.gameObject.SetActive(playerWon);
+			defeatCanvas.gameObject.SetActive(!playerWon);
+		}
 	}
 
 	void ActivateCorrectBarrelCamAccordingToOption(){

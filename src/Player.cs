@@ -266,8 +266,6 @@ public class Player : MonoBehaviour
 
         if (sinkingTimer >= timeToSink)
         {
-            //lose
-            Singleton<MyGameManager>.Instance.defeatCanvas.gameObject.SetActive(true);
             stop = true;
             finishedSinking = true;
             sinkingTimer = timeToSink;

@@ -200,4 +200,24 @@ public class JobTests {
 		s.Hold(KeyCode.UpArrow, 30);
 		Assert.True(boat.position.z > z + 0.5f);
 	}
+
+	[Fact]
+	public void DiggingTheTreasureOfEveryIslandWins() {
+		Scene s = Driving();
+		s.Hold(KeyCode.UpArrow, 270);
+		DigTreasure(s);
+		s.Wait(900);
+		s.Hold(KeyCode.LeftArrow, 120);
+		s.Hold(KeyCode.UpArrow, 270);
+		Assert.Equal(MyGameManager.GameState.ShovelPhase, s.manager.CurrState);
+		DigTreasure(s);
+		s.Wait(900);
+		Assert.Equal(MyGameManager.GameState.GameOver, s.manager.CurrState);
+		s.Wait(200);
+		Assert.True(s.manager.victoryCanvas.gameObject.activeSelf);
+		Assert.False(s.manager.defeatCanvas.gameObject.activeSelf);
+		Assert.Equal(s.coins.text, s.manager.victoryCanvas.GetComponentsInChildren<UnityEngine.UI.Text>().Single().text);
+		s.Press(KeyCode.Escape);
+		Assert.True(s.quit);
+	}
 }
