@@ -406,7 +406,7 @@ public class Player : MonoBehaviour
 				targetVelocity = 0f;
 			}
 		}
-		else if (targetVelocity == -1)
+		else if (axisY == -1)
 		{
 			targetVelocity = -fwdDecceleration * brakeDeccelerationFactor;
 		}

@@ -211,14 +211,15 @@ public class PlayerShovel : MonoBehaviour {
 
     private void Dig()
     {
-        // Each tile can be dug once. Plain digs don't count toward the limit, but a treasure adds
-        // the full maximum, so the first treasure ends digging and sinks the island.
+        // Each tile can be dug once. Every dig counts toward the limit, and a treasure adds the full
+        // maximum, so the first treasure ends digging and sinks the island.
         if (currTile.AlreadyDigged || currDiggedTiles >= maxDiggedTiles)
         {
             return;
         }
 
         currTile.AlreadyDigged = true;
+        currDiggedTiles++;
 
         // Treasure is recognised by the name of the dug texture.
         if (currTile.alreadydiggedTexture.name.Equals("TileTreasurePlain"))

@@ -80,6 +80,23 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void HoldingBackBrakesHarderThanLettingGo() {
+		float[] stopping = new float[2];
+		for (int i = 0; i < 2; i++) {
+			Scene s = Driving();
+			s.Hold(KeyCode.UpArrow, 90);
+			float z = s.player.transform.position.z;
+			if (i == 0) {
+				s.Wait(15);
+			} else {
+				s.Hold(KeyCode.DownArrow, 15);
+			}
+			stopping[i] = s.player.transform.position.z - z;
+		}
+		Assert.True(stopping[1] < stopping[0] - 0.2f);
+	}
+
+	[Fact]
 	public void RumDrainsWhileDrivingAndABarrelRefillsIt() {
 		Scene s = Scene.Build();
 		s.Wait(120);
@@ -219,5 +236,25 @@ public class JobTests {
 		Assert.Equal(s.coins.text, s.manager.victoryCanvas.GetComponentsInChildren<UnityEngine.UI.Text>().Single().text);
 		s.Press(KeyCode.Escape);
 		Assert.True(s.quit);
+	}
+
+	[Fact]
+	public void MaxDiggedTilesPlainDigsSinkTheIslandWithNoCoins() {
+		Scene s = Driving();
+		IslandGoal island = s.islands[0];
+		s.Hold(KeyCode.UpArrow, 270);
+		s.Wait(300);
+		s.Press(KeyCode.Return);
+		s.Hold(KeyCode.RightArrow, 1);
+		s.Wait(150);
+		s.Press(KeyCode.Return);
+		Assert.Equal(IslandGoal.IslandState.PreparedToDig, island.CurrState);
+		s.Hold(KeyCode.LeftArrow, 1);
+		s.Wait(150);
+		s.Hold(KeyCode.LeftArrow, 1);
+		s.Wait(150);
+		s.Press(KeyCode.Return);
+		Assert.Equal(IslandGoal.IslandState.Sinking, island.CurrState);
+		Assert.Equal("0", s.coins.text);
 	}
 }
