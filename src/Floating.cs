@@ -45,11 +45,11 @@ public class Floating : MonoBehaviour {
 		float dt = Time.deltaTime;
 
 
-		// For roughly the first 0.1 seconds the speed is multiplied again every frame, so it grows
-		// very fast; after that it returns to the stored value.
+		// For roughly the first 0.1 seconds the stored speed is multiplied by a random 100 to 9999, so
+		// the spin starts fast; after that it returns to the stored value.
 		if (timerForRandomSpeed <= .1f) {
 			timerForRandomSpeed += dt;
-			rotationSpeed = rotationSpeed * Random.Range (100, 10000);
+			rotationSpeed = auxRotationSpeed * Random.Range (100, 10000);
 			yFrequency = auxYFrequency;
 		} else {
 			rotationSpeed = auxRotationSpeed;

@@ -39,12 +39,12 @@ public class FloatingShip : MonoBehaviour {
 
     private void UpDown(float dt)
     {
-        upDownTime += dt;
+        upDownTimer += dt;
 
-        float t1 = upDownTime/upDownTimer;
+        float t1 = upDownTimer/upDownTime;
         t1 = Mathf.Clamp01(t1);
 
-        t1 = easeInOutQuad(t1, 0.1f, 0.1f, 0.1f);
+        t1 = easeInOutQuad(t1, 0f, 1f, 1f);
 
         Vector3 targetPos = Vector3.zero;
 
@@ -65,6 +65,7 @@ public class FloatingShip : MonoBehaviour {
         {
             origPos = up? topPos : botPos;
             up = up ? false : true;
+            upDownTimer = 0f;
         }
     }
 

@@ -257,4 +257,26 @@ public class JobTests {
 		Assert.Equal(IslandGoal.IslandState.Sinking, island.CurrState);
 		Assert.Equal("0", s.coins.text);
 	}
+
+	[Fact]
+	public void TheSceneryFloatsScrollsAndPlays() {
+		Scene s = Scene.Build();
+		Transform floating = s.floating.transform, ship = s.ship.transform;
+		s.Wait(60);
+		float highest = float.MinValue, bob = 0f, yaw = floating.eulerAngles.y, offset = s.bubbles.mainTextureOffset.x;
+		for (int i = 0; i < 70; i++) {
+			s.Wait(1);
+			highest = Math.Max(highest, ship.localPosition.y);
+			bob = Math.Max(bob, Math.Abs(floating.position.y));
+		}
+		Assert.InRange((floating.eulerAngles.y - yaw + 360f) % 360f, 5f, 20f);
+		Assert.InRange(bob, 0.1f, s.floating.yAmplitude + 0.001f);
+		Assert.Equal(s.ship.yRange, highest, 2);
+		Assert.True(ship.localPosition.y < highest - 0.1f);
+		Assert.True(s.bubbles.mainTextureOffset.x > offset);
+		Vector3 wind = -s.sail.transform.up * s.sail.GetComponent<Sail>().externalAcceleration;
+		Assert.Equal(wind.y, s.sail.externalAcceleration.y, 3);
+		Assert.InRange(s.sound.pitch, 0.75f, 1.25f);
+		Assert.True(s.sound.isPlaying);
+	}
 }
