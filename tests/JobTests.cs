@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class JobTests {
 	/// <summary>The scene past the title menu, driving.</summary>
-	public static Scene Driving() {
+	static Scene Driving() {
 		Scene s = Scene.Build();
 		s.Wait(1);
 		s.Press(KeyCode.Return);
@@ -21,7 +21,7 @@ public class JobTests {
 	}
 
 	/// <summary>At an island: waits until the shovel is ready, moves it north to the treasure and digs.</summary>
-	public static void DigTreasure(Scene s) {
+	static void DigTreasure(Scene s) {
 		s.Wait(300);
 		s.Hold(KeyCode.UpArrow, 1);
 		s.Wait(150);
@@ -114,9 +114,10 @@ public class JobTests {
 	[Fact]
 	public void AMineCostsRumThrowsABarrelAndItsExplosionGoes() {
 		Scene s = Driving();
+		float rumAfterMine = s.rum.startingRum + s.mine.rumQuantity;
 		s.Hold(KeyCode.DownArrow, 160);
 		Assert.True(s.mine == null);
-		Assert.InRange(s.RumLeft, s.rum.startingRum + s.mine.rumQuantity - 3f, s.rum.startingRum + s.mine.rumQuantity - 2f);
+		Assert.InRange(s.RumLeft, rumAfterMine - 3f, rumAfterMine - 2f);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Rigidbody>());
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<DestroyParticleEffect>());
 		s.Wait(60);
@@ -219,26 +220,6 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void DiggingTheTreasureOfEveryIslandWins() {
-		Scene s = Driving();
-		s.Hold(KeyCode.UpArrow, 270);
-		DigTreasure(s);
-		s.Wait(900);
-		s.Hold(KeyCode.LeftArrow, 120);
-		s.Hold(KeyCode.UpArrow, 270);
-		Assert.Equal(MyGameManager.GameState.ShovelPhase, s.manager.CurrState);
-		DigTreasure(s);
-		s.Wait(900);
-		Assert.Equal(MyGameManager.GameState.GameOver, s.manager.CurrState);
-		s.Wait(200);
-		Assert.True(s.manager.victoryCanvas.gameObject.activeSelf);
-		Assert.False(s.manager.defeatCanvas.gameObject.activeSelf);
-		Assert.Equal(s.coins.text, s.manager.victoryCanvas.GetComponentsInChildren<UnityEngine.UI.Text>().Single().text);
-		s.Press(KeyCode.Escape);
-		Assert.True(s.quit);
-	}
-
-	[Fact]
 	public void MaxDiggedTilesPlainDigsSinkTheIslandWithNoCoins() {
 		Scene s = Driving();
 		IslandGoal island = s.islands[0];
@@ -259,6 +240,26 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void DiggingTheTreasureOfEveryIslandWins() {
+		Scene s = Driving();
+		s.Hold(KeyCode.UpArrow, 270);
+		DigTreasure(s);
+		s.Wait(900);
+		s.Hold(KeyCode.LeftArrow, 120);
+		s.Hold(KeyCode.UpArrow, 270);
+		Assert.Equal(MyGameManager.GameState.ShovelPhase, s.manager.CurrState);
+		DigTreasure(s);
+		s.Wait(900);
+		Assert.Equal(MyGameManager.GameState.GameOver, s.manager.CurrState);
+		s.Wait(200);
+		Assert.True(s.manager.victoryCanvas.gameObject.activeSelf);
+		Assert.False(s.manager.defeatCanvas.gameObject.activeSelf);
+		Assert.Equal(s.coins.text, s.manager.victoryCanvas.GetComponentsInChildren<UnityEngine.UI.Text>().Single().text);
+		s.Press(KeyCode.Escape);
+		Assert.True(s.quit);
+	}
+
+	[Fact]
 	public void TheSceneryFloatsScrollsAndPlays() {
 		Scene s = Scene.Build();
 		Transform floating = s.floating.transform, ship = s.ship.transform;
@@ -275,7 +276,7 @@ public class JobTests {
 		Assert.True(ship.localPosition.y < highest - 0.1f);
 		Assert.True(s.bubbles.mainTextureOffset.x > offset);
 		Vector3 wind = -s.sail.transform.up * s.sail.GetComponent<Sail>().externalAcceleration;
-		Assert.Equal(wind.y, s.sail.externalAcceleration.y, 3);
+		Assert.True(Vector3.Distance(wind, s.sail.externalAcceleration) < 0.001f);
 		Assert.InRange(s.sound.pitch, 0.75f, 1.25f);
 		Assert.True(s.sound.isPlaying);
 	}
