@@ -109,11 +109,12 @@ namespace UnityEngine {
 				rb.transform.rotation = Quaternion.Euler(rb.angularVelocity * (dt * 180f / Mathf.PI)) * rb.transform.rotation;
 			}
 			List<Collider> colliders = Colliders();
+			var bounds = colliders.ToDictionary(c => c, c => c.Bounds());
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider a = colliders[i], b = colliders[j];
-					if ((a.isTrigger || b.isTrigger) && (Moves(a) || Moves(b)) && Overlap(a, b)) {
+					if ((a.isTrigger || b.isTrigger) && (Moves(a) || Moves(b)) && Overlap(bounds[a], bounds[b])) {
 						now.Add((a, b));
 					}
 				}
@@ -125,9 +126,9 @@ namespace UnityEngine {
 			touching = now;
 		}
 
-		static bool Overlap(Collider a, Collider b) {
-			var (aMin, aMax) = a.Bounds();
-			var (bMin, bMax) = b.Bounds();
+		static bool Overlap((N.Vector3 min, N.Vector3 max) a, (N.Vector3 min, N.Vector3 max) b) {
+			var (aMin, aMax) = a;
+			var (bMin, bMax) = b;
 			return aMin.X <= bMax.X && bMin.X <= aMax.X && aMin.Y <= bMax.Y && bMin.Y <= aMax.Y && aMin.Z <= bMax.Z && bMin.Z <= aMax.Z;
 		}
 
