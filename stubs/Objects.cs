@@ -39,7 +39,7 @@ namespace UnityEngine {
 
 		/// <summary>The scene's components of type T on active objects; prefabs are not in the scene.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Component {
-			return GameObject.all.Where(g => g.inScene && g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+			return Engine.Live<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
 		}
 	}
 

@@ -97,13 +97,13 @@ namespace UnityEngine {
 		}
 
 		static List<Collider> Colliders() {
-			return Engine.Live<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
 		}
 
 		static bool Moves(Collider c) { return c is CharacterController || c.GetComponent<Rigidbody>() != null; }
 
 		internal static void Step(float dt) {
-			foreach (Rigidbody rb in Engine.Live<Rigidbody>().Where(rb => rb.gameObject.activeInHierarchy)) {
+			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) {
 				rb.velocity += rb.useGravity ? gravity * dt : Vector3.zero;
 				rb.transform.position += rb.velocity * dt;
 				rb.transform.rotation = Quaternion.Euler(rb.angularVelocity * (dt * 180f / Mathf.PI)) * rb.transform.rotation;
