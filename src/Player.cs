@@ -391,15 +391,16 @@ public class Player : MonoBehaviour
 
 		// With no input the speed coasts toward zero from either direction. Anything within ±0.001
 		// counts as stopped.
+		// The last step stops at zero rather than passing it.
 		if (targetVelocity == 0)
 		{
 			if (currLocalFwdSpeed >= 0.001f)
 			{
-				targetVelocity = -fwdDecceleration;
+				targetVelocity = -Mathf.Clamp(currLocalFwdSpeed / dt, 0f, fwdDecceleration);
 			}
 			else if (currLocalFwdSpeed <= -0.001f)
 			{
-				targetVelocity = fwdAcceleration;
+				targetVelocity = Mathf.Clamp(-currLocalFwdSpeed / dt, 0f, fwdAcceleration);
 			}
 			else
 			{

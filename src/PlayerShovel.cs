@@ -184,6 +184,7 @@ public class PlayerShovel : MonoBehaviour {
         // Vertical input wins over horizontal. The probe starts 10 above a point two tile radii
         // along the tile's own axis, so a radius of 5 reaches 10 units. A hit without a Tile gives
         // null.
+        // A partial tilt gives null too, as in the menu.
         if (axisY == 1) { //forward
             raycastSpawnPos = currTile.transform.position + Vector3.up * 10 + currTile.transform.forward * tileRadius * 2f;
         }
@@ -197,6 +198,10 @@ public class PlayerShovel : MonoBehaviour {
         else if (axisX == -1)
         {
             raycastSpawnPos = currTile.transform.position + Vector3.up * 10 - currTile.transform.right * tileRadius * 2f;
+        }
+        else
+        {
+            return null;
         }
 
         Ray ray = new Ray(raycastSpawnPos, -Vector3.up);
