@@ -8,9 +8,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, played on the example's scene with keys pressed as a player presses them.
+/// One test for each thing the game does, played on the example's scene with keys pressed as a player presses them.
 /// </summary>
-public class JobTests {
+public class GameTests {
 	/// <summary>The scene past the title menu, driving.</summary>
 	static Scene Driving() {
 		Scene s = Scene.Build();
