@@ -78,11 +78,9 @@ public class Player : MonoBehaviour
 	// Update is called once per frame
 	private void Update () {
 
-        float dt = Time.deltaTime;
-
-        // The smoothed delta replaces the raw one, so a single slow frame doesn't make speed or
-        // turning jump.
-        dt = Time.smoothDeltaTime;
+        // The smoothed delta is used rather than the raw one, so a single slow frame doesn't make
+        // speed or turning jump.
+        float dt = Time.smoothDeltaTime;
 
 		UpdateState(dt);	
 	}
@@ -190,8 +188,8 @@ public class Player : MonoBehaviour
 	private void UpdateState(float dt)
 	{
         // Height is pinned to startingY every frame, before the state update runs.
-        Vector3 localPos = new Vector3(transform.position.x, startingY, transform.position.z);
-        transform.position = localPos;
+        Vector3 pinnedPos = new Vector3(transform.position.x, startingY, transform.position.z);
+        transform.position = pinnedPos;
         switch (currState)
 		{
 			case PlayerState.Driving:
@@ -252,15 +250,13 @@ public class Player : MonoBehaviour
 
         Vector3 playerTargetPos = new Vector3(transform.position.x, targetSinkHeight, transform.position.z);
 
-        Vector3 startPos = Vector3.Lerp(playerOrigPos, playerTargetPos, amount);
+        Vector3 sinkPos = Vector3.Lerp(playerOrigPos, playerTargetPos, amount);
 
-        transform.position = startPos;
+        transform.position = sinkPos;
 
-        Vector3 playerEulerAngles = transform.rotation.eulerAngles;
-
-        Quaternion origEuler = Quaternion.Euler(initEulers);
-        Quaternion targetEuler = Quaternion.Euler(new Vector3(initEulers.x - sinkPitchOffset, initEulers.y, initEulers.z));
-        Quaternion newRot = Quaternion.Slerp(origEuler, targetEuler, amount);
+        Quaternion origRot = Quaternion.Euler(initEulers);
+        Quaternion targetRot = Quaternion.Euler(new Vector3(initEulers.x - sinkPitchOffset, initEulers.y, initEulers.z));
+        Quaternion newRot = Quaternion.Slerp(origRot, targetRot, amount);
 
         transform.rotation = newRot;
 
@@ -279,8 +275,6 @@ public class Player : MonoBehaviour
         UpdateDriving(dt);
         timeRecoveringControl += dt;
 
-        Vector3 fwd = playerVisuals.transform.forward;
-        fwd.y = 0;
         // This is the integer overload, so values run from -180 to 179. The compass shows a random
         // heading each frame while control recovers.
         float x = Random.Range(-180, 180);
@@ -323,21 +317,21 @@ public class Player : MonoBehaviour
 		// Spin ramps from 0 to spinMaxSpeed over the first half of timeTrapped, then back to 0.
 		// Example: with timeTrapped 4, the spin is half of spinMaxSpeed at 1 s and at 3 s. It is
 		// added as degrees each frame.
-		float timer = currWhirlWindIn.timeTrapped / 2f;
+		float halfTimeTrapped = currWhirlWindIn.timeTrapped / 2f;
 
-        float lerpAmount = timeTrappedInWhirl / timer;
+        float lerpAmount = timeTrappedInWhirl / halfTimeTrapped;
 
-        bool islerpOne = lerpAmount < 1f ? true : false;
+        bool spinningUp = lerpAmount < 1f;
 
         float speedToAddToBoat = 0f;
 
-        if (islerpOne)
+        if (spinningUp)
         {
             speedToAddToBoat =  Mathf.Lerp(0f, currWhirlWindIn.spinMaxSpeed, lerpAmount);
         }
         else
         {
-            float newLerpAmount = ( currWhirlWindIn.timeTrapped - timeTrappedInWhirl) / timer;
+            float newLerpAmount = ( currWhirlWindIn.timeTrapped - timeTrappedInWhirl) / halfTimeTrapped;
             speedToAddToBoat = Mathf.Lerp(currWhirlWindIn.spinMaxSpeed, 0f, 1f - newLerpAmount);
         }
 
@@ -350,14 +344,14 @@ public class Player : MonoBehaviour
 		Vector3 boatWorldPositionNoY = transform.position;
 		boatWorldPositionNoY.y = 0;
 
-        Vector3 directionFromBoatToSurface = centerPosToAddForce - boatWorldPositionNoY;
+        Vector3 boatToCenter = centerPosToAddForce - boatWorldPositionNoY;
 
         Vector3 dirToCenter = (centerPosToAddForce - boatWorldPositionNoY).normalized;
 
         Vector3 forceToAdd = dirToCenter * currWhirlWindIn.forceAttraction;
 
         // Capped by the distance to the centre, so the pull fades as the boat nears it.
-        forceToAdd = Vector3.ClampMagnitude(forceToAdd, directionFromBoatToSurface.magnitude);
+        forceToAdd = Vector3.ClampMagnitude(forceToAdd, boatToCenter.magnitude);
 
 		// This also clamps any reverse speed to zero while trapped.
 		DecelerateFwdSpeed(dt);
@@ -366,9 +360,9 @@ public class Player : MonoBehaviour
 
         // The capped length is scaled in again here, so the pull grows with its square. Example:
         // length 2 at half speed with 20 and 50 gives 70, for a pull of 140.
-        float finalMinForce = Mathf.Lerp(forceToAdd.magnitude * minForceWhirl, forceToAdd.magnitude * maxForceWhirl, lerpPercentFromFwdSpeed);
+        float finalForce = Mathf.Lerp(forceToAdd.magnitude * minForceWhirl, forceToAdd.magnitude * maxForceWhirl, lerpPercentFromFwdSpeed);
 
-        forceToAdd = forceToAdd * finalMinForce;
+        forceToAdd = forceToAdd * finalForce;
 
         Vector3 velocity = new Vector3(0f, 0f, currLocalFwdSpeed);
 
