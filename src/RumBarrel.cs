@@ -21,8 +21,7 @@ public class RumBarrel : MonoBehaviour {
     {
         if (isMine)
         {
-            Vector3 pos = transform.position;
-            GameObject exp = Instantiate(explosionParticle, pos, transform.rotation);
+            Instantiate(explosionParticle, transform.position, transform.rotation);
             Destroy(gameObject);
         }
         else

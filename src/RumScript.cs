@@ -119,15 +119,14 @@ public class RumScript : MonoBehaviour {
     }
 
     private void barrelDrop(){
-        Rigidbody playerRb;
-        GameObject newRb = Instantiate(barreParticle, transform.position, transform.rotation);
-        playerRb = newRb.GetComponent<Rigidbody>();
+        GameObject newBarrel = Instantiate(barreParticle, transform.position, transform.rotation);
+        Rigidbody barrelRb = newBarrel.GetComponent<Rigidbody>();
         Vector3 throwVelocity = new Vector3(Random.Range(-5f, 5f), Random.Range(10f, 15f), Random.Range(-5f, 5f));
         // The prop gets half the boat's velocity plus a random upward kick and spin.
         // VelocityChange ignores its mass.
-        playerRb.velocity = GetComponent<CharacterController>().velocity/2;
-        playerRb.AddForce(throwVelocity, ForceMode.VelocityChange);
+        barrelRb.velocity = GetComponent<CharacterController>().velocity/2;
+        barrelRb.AddForce(throwVelocity, ForceMode.VelocityChange);
         Vector3 throwTorque = new Vector3(Random.Range(-50f, 50f), Random.Range(-50f, 50f), Random.Range(-50f, 50f));
-        playerRb.AddTorque(throwTorque, ForceMode.VelocityChange);
+        barrelRb.AddTorque(throwTorque, ForceMode.VelocityChange);
     }
 }
