@@ -136,20 +136,20 @@ public class PlayerShovel : MonoBehaviour {
 
 		// Dig runs before the move check, so the current tile is dug even if a move is pressed in
 		// the same frame.
-		bool paint = Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space);
+		bool dig = Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space);
 
-		if (paint)
+		if (dig)
 		{
 			Dig();
 		}
 
-		Tile res = WantToMoveToTile();
+		Tile nextTile = WantToMoveToTile();
 
-		if (res != null)
+		if (nextTile != null)
 		{
             // currTile switches at once. Further input waits until the shovel is within 0.1 units
             // of the new tile.
-            currTile = res;
+            currTile = nextTile;
 			EnterState(ShovelState.MovingToTile);
 		}
 	}
