@@ -64,7 +64,7 @@ public class FloatingShip : MonoBehaviour {
         if (t1 >= 1f)
         {
             origPos = up? topPos : botPos;
-            up = up ? false : true;
+            up = !up;
             upDownTimer = 0f;
         }
     }

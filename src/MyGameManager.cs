@@ -188,7 +188,7 @@ public class MyGameManager : Singleton<MyGameManager> {
 			timeBetweenKeyPresses = 0f;
 			currMenuOptionSelected = currMenuOptionSelected - 1;
 			// Going left from 0 wraps to 1.
-			if(currMenuOptionSelected < 0f){
+			if(currMenuOptionSelected < 0){
 				currMenuOptionSelected = 1;
 			}
 			ActivateCorrectBarrelCamAccordingToOption();

@@ -72,8 +72,6 @@ public class Tile : MonoBehaviour {
 		float treasureMaxRange = 1000f;
 
 		// Random.Range with floats then truncated: max 1000 excluded, so 200 to 999.
-		int amountEarned = (int)Random.Range(treasureMinRange, treasureMaxRange);
-
-		treasureAmount = amountEarned;
+		treasureAmount = (int)Random.Range(treasureMinRange, treasureMaxRange);
 	}
 }
