@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Floating : MonoBehaviour {
 
-	Vector3 auxiliarPos;
+	Vector3 startingPos;
 	Vector3 temporalPos;
 	public float yAmplitude = .5f; //cuanto sube y baja
 
@@ -34,7 +34,7 @@ public class Floating : MonoBehaviour {
 	void Start () {
 		// Height is measured from the start position, so the object must not be moved by anything
 		// else while floating.
-		auxiliarPos = transform.position;//my current position
+		startingPos = transform.position;//my current position
 		auxRotationSpeed = rotationSpeed;
 		// Up to 0.075 added so several floating objects drift out of step.
 		auxYFrequency =  yFrequency + Random.Range (0f, 0.075f);
@@ -70,7 +70,7 @@ public class Floating : MonoBehaviour {
 	}
 
 	void verticalFloat(float dt){
-		temporalPos = auxiliarPos;
+		temporalPos = startingPos;
 		// Sine of Time.time: with frequency 0.5 a full bob takes 4 seconds, moving yAmplitude
 		// above and below.
 		temporalPos.y += yAmplitude * Mathf.Sin (yFrequency * Mathf.PI * Time.time);
