@@ -346,7 +346,7 @@ public class Player : MonoBehaviour
 
         Vector3 boatToCenter = centerPosToAddForce - boatWorldPositionNoY;
 
-        Vector3 dirToCenter = (centerPosToAddForce - boatWorldPositionNoY).normalized;
+        Vector3 dirToCenter = boatToCenter.normalized;
 
         Vector3 forceToAdd = dirToCenter * currWhirlWindIn.forceAttraction;
 
